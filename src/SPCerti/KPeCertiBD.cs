@@ -296,13 +296,13 @@ namespace KPeCertiBD
             {
                 p_data_out = 0;
                 p_txtError = communicationException.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException timeoutException)
             {
                 p_data_out = 0;
                 p_txtError = timeoutException.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

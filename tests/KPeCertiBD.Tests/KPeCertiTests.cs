@@ -174,7 +174,7 @@ namespace KPeCertiBD.Tests
             this.CerrarServidor(false);
             COMException ex = Assert.Throws<COMException>(() => otro.BuscarFechaServidor());
             Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
-            Assert.Equal(0, this.Ingresar("ana", out datos, out error));
+            Assert.Equal(1, this.Ingresar("ana", out datos, out error));
             Assert.NotEmpty(error);
         }
 
