@@ -477,16 +477,11 @@ namespace KPeCertiBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] objArray;
-            int ret;
             object[] pDataOut;
-            int result;
-            object[] retorn;
-            int retResult;
+            int ret;
             try
             {
-                objArray = (object[])pDataIN;                
-                ret = com.EjecutarSQL(objArray, out pDataOut, out pStError);
+                ret = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return ret;
             }
@@ -497,18 +492,16 @@ namespace KPeCertiBD
             catch (CommunicationException communicationException)
             {
                 this.InicializaServer();
-                object[] objArray2 = (object[])pDataIN;
-                result = com.EjecutarSQL(objArray2, out retorn, out pStError);
-                pDataOUT = retorn;
-                return result;
+                ret = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
+                pDataOUT = pDataOut;
+                return ret;
             }
             catch (TimeoutException timeoutException)
             {
                 this.InicializaServer();
-                object[] objArray3 = (object[])pDataIN;
-                retResult = com.EjecutarSQL(objArray3, out retorn, out pStError);
-                pDataOUT = retorn;
-                return retResult;
+                ret = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
+                pDataOUT = pDataOut;
+                return ret;
             }
             catch (Exception ex)
             {
