@@ -151,8 +151,7 @@ namespace KPeCertiBD
             }            
             try
             {
-                Object returnRS = this.com.AS_DataRequest(ProviderName, objArray);                
-                return returnRS;
+                return this.com.AS_DataRequest(ProviderName, objArray);
             }
             catch (FaultException faultException)
             {
@@ -161,8 +160,7 @@ namespace KPeCertiBD
             catch (CommunicationException communicationException)
             {
                 this.InicializaServer();
-                Object returnRS = this.com.AS_DataRequest(ProviderName, objArray);
-                return returnRS;
+                return this.com.AS_DataRequest(ProviderName, objArray);
             }
             catch (TimeoutException timeoutException)
             {
@@ -350,8 +348,7 @@ namespace KPeCertiBD
         {
             try
             {
-                DateTime dateTime = com.BuscarFechaServidor();
-                return dateTime;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException faultException)
             {
@@ -427,8 +424,7 @@ namespace KPeCertiBD
             try
             {
                 object[] objArray = (object[])pDataIN;                
-                int ret = com.GenerarRMT(objArray);
-                return ret;
+                return com.GenerarRMT(objArray);
             }
             catch (FaultException faultException)
             {
