@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using KactusDiscovery;
 
@@ -69,7 +68,7 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -78,7 +77,7 @@ namespace KPeCertiBD
                 else
                     return objRes;
             }
-            catch (TimeoutException timeoutException)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -119,14 +118,14 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 returnRS = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
                 return returnRS;
             }
-            catch (TimeoutException timeoutException)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 returnRS = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
@@ -157,7 +156,7 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return this.com.AS_DataRequest(ProviderName, objArray);
@@ -182,7 +181,7 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return this.com.AS_GetProviderNames();
@@ -208,7 +207,7 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -234,7 +233,7 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -485,14 +484,14 @@ namespace KPeCertiBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 ret = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return ret;
             }
-            catch (TimeoutException timeoutException)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 ret = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
